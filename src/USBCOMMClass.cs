@@ -1207,7 +1207,7 @@ namespace CVRPlus_USER_USB
                 // Write_Flag is cleared by any data byte other than 0xFF. The exception is an odd
                 // address on a 2-byte-per-address device while the second byte of that address is
                 // counted.
-                if (program_data[address - MemReg_Address] != 0XFF)
+                if (outputreport_bytes[i + 9] != 0XFF)
                 {
 
                     if (bytesPerAddress == 2)

@@ -104,7 +104,9 @@ public class RuleTests
     }
 
     [Theory]
-    [InlineData(1, 56, 1, 0x01)]
+    [InlineData(1, 56, 1, 0x01)] // all 0xFF
+    [InlineData(2, 28, 1, 0x00)] // 2 bytes per address, data only in the packet's second half
+    [InlineData(2, 3, 4, 0x01)]  // only the second byte of each odd address, which is not counted
     public void ProgramPacket_StatusJudgesTheDataBytesCopied(byte bytesPerAddress, int from, int step, byte status)
     {
         byte[] image = Enumerable.Repeat((byte)0xFF, 200).ToArray();
