@@ -16,7 +16,7 @@ public class Sub
     {
         long absoluteValue = 0;
         long multiplicator = 1;
-        byte posFromEnd = 0;
+        int posFromEnd = 0;
         while (posFromEnd < s.Length)
         {
             char c = s[s.Length - 1 - posFromEnd];
@@ -32,7 +32,7 @@ public class Sub
             }
             else
             {
-                c = Convert.ToChar(Convert.ToInt16(c) - 0x30);
+                c = (char)(Convert.ToInt16(c) - 0x30);
             }
 
             absoluteValue += c * multiplicator;

@@ -1,6 +1,7 @@
 using System;
 using System.Linq;
 using System.Text;
+using System.Threading.Tasks;
 using CVRPlus_USER_USB;
 using Xunit;
 
@@ -61,6 +62,11 @@ public class JobTests
     {
         Assert.Equal(0x1Aff, Sub.StringToHex("1Aff"));
         Assert.Equal(0, Sub.StringToHex(""));
+        // 256 or more characters, and a character below '0', which counts as its code - 0x30 wrapped to 16 bits.
+        var longInput = Task.Run(() => Sub.StringToHex("1A".PadLeft(300, '0')));
+        Assert.True(longInput.Wait(10000));
+        Assert.Equal(26, longInput.Result);
+        Assert.Equal(0x1A + 0xFFF0 * 0x100, Sub.StringToHex(" 1A"));
     }
 
     [Fact]
