@@ -1164,8 +1164,8 @@ namespace CVRPlus_USER_USB
         /// <summary>
         /// Builds one program-memory write (0x05) for bytesPerPacket bytes starting at address.
         /// new_address and new_program_data_index return the advanced positions for the next call.
-        /// programming_status is set to 0x01 when the packet held only 0xFF data and to 0xFF when
-        /// the region end was reached; otherwise it stays 0. When the end is reached, the command
+        /// programming_status is set to 0xFF when the region end was reached, else to 0x01 when the
+        /// packet held only 0xFF data; otherwise it stays 0. When the end is reached, the command
         /// ID becomes 0x06.
         /// </summary>
         public static byte[] GetProgramPicBuffer(long address, byte[] program_data,
@@ -1271,7 +1271,7 @@ namespace CVRPlus_USER_USB
 
             // The report is returned in both branches, and only programming_status tells the
             // caller what to do with it.
-            if(Write_Flag != true)
+            if(Write_Flag != true || Exit_BL_Flag == true)
             {
                 if (Exit_BL_Flag == true)
                 {

@@ -220,6 +220,10 @@ public class JobTests
         Assert.Equal(new byte[] { 0x06, 0x38, 0x10, 0x00, 0x00, 44 }, last[1..7]);
         Assert.Equal(new byte[12], last[9..21]);
         Assert.Equal(image[56..], last[21..]);
+        // A last packet of only 0xFF data still ends the region.
+        byte[] blankTail = image[..56].Concat(Enumerable.Repeat((byte)0xFF, 44)).ToArray();
+        last = USBCOMMClass.GetProgramPicBuffer(0x1038, blankTail, 56, perPacket, 1, start, size, out status, out _, out _);
+        Assert.Equal((0x06, 0xFF), (last[1], status));
 
         AssertReport(USBCOMMClass.GetResetDeviceCommand(), 0x08, 2, 0x00);
     }
