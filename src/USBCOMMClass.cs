@@ -286,14 +286,10 @@ namespace CVRPlus_USER_USB
         {
             byte[] bytearray = new byte[8];
             byte[] bytearray1 = new byte[5];
-            byte CVRString;
-            int num_readings;
 
             ASCIIEncoding encoding = new ASCIIEncoding();
             if (INBuffer[1] == 0x84)
             {
-                CVRString = INBuffer[2];
-                num_readings = INBuffer[3];
                 // Low byte first. For example, bytes 0x2C,0x01 give 44 + 256*1 = 300 readings.
                 num_Readings_int = INBuffer[4] + (256 * INBuffer[5]);
                 bytearray[0] = INBuffer[6];
@@ -376,14 +372,11 @@ namespace CVRPlus_USER_USB
             byte[] bytearray = new byte[8];
             string tempstring;
             byte string_id;
-          
-            int num_readings;
 
             ASCIIEncoding encoding = new ASCIIEncoding();
             if (INBuffer[1] == 0x87)
             {
                 string_id = INBuffer[2];
-                num_readings = INBuffer[3];
 
                 if (string_id == 0x1)
                 {
@@ -571,9 +564,6 @@ namespace CVRPlus_USER_USB
         /// </summary>
         public static string CleanString(string In_String)
         {
-            string tempstring1;
-            string tempstring2;
-
             byte[] tempbytearray = new byte[200];
             ASCIIEncoding encoding = new ASCIIEncoding();
             int i = 0;
@@ -588,10 +578,7 @@ namespace CVRPlus_USER_USB
             }
             // The unused tail of the 200-byte buffer decodes to '\0' characters, so the Trim
             // removes them again. For example, "12.5\0xx" becomes "12.5".
-            tempstring2 = encoding.GetString(tempbytearray);
-            tempstring1 = tempstring2.Trim('\0');
-
-            return tempstring1;
+            return encoding.GetString(tempbytearray).Trim('\0');
         }
 
         /// <summary>
@@ -814,10 +801,8 @@ namespace CVRPlus_USER_USB
         /// </summary>
         public static int GetOneFilenameResults(byte[] INBuffer, out string Filename)
         {
-            byte[] bytearray = new byte[60];
             string tempstring = "";
             int i;
-            ASCIIEncoding encoding = new ASCIIEncoding();
             Filename = "";
             char tempchar;
 
@@ -948,13 +933,10 @@ namespace CVRPlus_USER_USB
         public static int GetOneCDF_FileResults(byte[] INBuffer, int linecount_recieved_in, int pages_recieved_in, 
             string cdf_str_in, string temp_str, out int pages_recieved_out, out int linecount_recieved_out, out string cdf_str_out, out string temp_str_out)
         {
-            byte[] bytearray = new byte[8];
-            byte[] bytearray1 = new byte[5];
             int num_pages;
             char tempchar;
             int i;
 
-            ASCIIEncoding encoding = new ASCIIEncoding();
             if (INBuffer[1] == 0x86)
             {
                 // This is a little-endian count from bytes 4-5. The transfer is treated as done
@@ -1003,13 +985,11 @@ namespace CVRPlus_USER_USB
         {
             byte[] bytearray = new byte[5];
             byte CVRString;
-            int num_readings;
 
             ASCIIEncoding encoding = new ASCIIEncoding();
             if (INBuffer[1] == 0x81)
             {
                 CVRString = INBuffer[2];
-                num_readings = INBuffer[3];
                 if (CVRString == 1)
                 {
                     bytearray[0] = INBuffer[4];
@@ -1127,16 +1107,11 @@ namespace CVRPlus_USER_USB
         {
             byte[] bytearray = new byte[4];
             byte[] bytearray1 = new byte[4];
-     
 
-            byte tempbyte;
-            
 
-            tempbyte = INBuffer[2];
-            bytesPerPacket = tempbyte;
+            bytesPerPacket = INBuffer[2];
 
-            tempbyte = INBuffer[4];
-            MemReg_Type = tempbyte;
+            MemReg_Type = INBuffer[4];
 
             bytearray[0] = INBuffer[5];
             bytearray[1] = INBuffer[6];
@@ -1173,7 +1148,7 @@ namespace CVRPlus_USER_USB
             out byte programming_status, out long new_address, out long new_program_data_index )
         {
             byte[] outputreport_bytes = new byte[65];
-            byte[] bytearray = new byte[4];  
+            byte[] bytearray;
             byte bytes_per_address_count;
             byte i;
 
