@@ -24,15 +24,15 @@ public class Sub
             //   48-57_  A-F      a-f 
             if (c >= 0x41 && c <= 0x46)
             {
-                c = Convert.ToChar(10 + (Convert.ToInt16(c) - 0x41));
+                c = Convert.ToChar(10 + (c - 0x41));
             }
             else if (c >= 0x61 && c <= 0x66)
             {
-                c = Convert.ToChar(10 + (Convert.ToInt16(c) - 0x61));
+                c = Convert.ToChar(10 + (c - 0x61));
             }
             else
             {
-                c = (char)(Convert.ToInt16(c) - 0x30);
+                c = (char)(c - 0x30);
             }
 
             absoluteValue += c * multiplicator;

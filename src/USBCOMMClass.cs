@@ -231,9 +231,7 @@ namespace CVRPlus_USER_USB
             outputreport_bytes[0] = 0x0;                    //First and only report ID byte     //0
             outputreport_bytes[1] = 0x81;                   //CMD ID byte                       //1
             outputreport_bytes[2] = byte_1;                 //String bank byte                  //2
-            // Convert.ToByte on a byte only copies the value; the range was already fixed by the
-            // cast above.
-            outputreport_bytes[3] = Convert.ToByte(byte_2);                 //String index byte                 //3
+            outputreport_bytes[3] = byte_2;                 //String index byte                 //3
             for (uint i = 4; i < 65; i++)                   //pump out the reset of the report
             {
                 outputreport_bytes[i] = 0xFF;               //Fill the rest of the bytes with 0xFF.
@@ -267,7 +265,7 @@ namespace CVRPlus_USER_USB
             outputreport_bytes[0] = 0x0;                    //First and only report ID byte     //0
             outputreport_bytes[1] = 0x84;                   //CMD ID byte                       //1
             outputreport_bytes[2] = byte_1;                 //String bank byte                  //2
-            outputreport_bytes[3] = Convert.ToByte(byte_2);                 //String index byte                 //3
+            outputreport_bytes[3] = byte_2;                 //String index byte                 //3
             for (uint i = 4; i < 65; i++)                   //pump out the reset of the report
             {
                 outputreport_bytes[i] = 0xFF;               //Fill the rest of the bytes with 0xFF.
@@ -345,7 +343,7 @@ namespace CVRPlus_USER_USB
             outputreport_bytes[0] = 0x0;                    //First and only report ID byte     //0
             outputreport_bytes[1] = 0x87;                   //CMD ID byte                       //1
             outputreport_bytes[2] = byte_1;                 //String bank byte                  //2
-            outputreport_bytes[3] = Convert.ToByte(byte_2);                 //String index byte                 //3
+            outputreport_bytes[3] = byte_2;                 //String index byte                 //3
             for (uint i = 4; i < 65; i++)                   //pump out the reset of the report
             {
                 outputreport_bytes[i] = 0xFF;               //Fill the rest of the bytes with 0xFF.
@@ -606,7 +604,7 @@ namespace CVRPlus_USER_USB
             outputreport_bytes[0] = 0x0;                    //First and only report ID byte     //0
             outputreport_bytes[1] = 0x90;                   //CMD ID byte                       //1
             outputreport_bytes[2] = byte_1;                 //String bank byte                  //2
-            outputreport_bytes[3] = Convert.ToByte(byte_2);                 //String index byte                 //3
+            outputreport_bytes[3] = byte_2;                 //String index byte                 //3
 
             for(int i = 0; (i < Filename.Length && i < 60); i++)
             {
@@ -667,7 +665,7 @@ namespace CVRPlus_USER_USB
             outputreport_bytes[0] = 0x0;                    //First and only report ID byte     //0
             outputreport_bytes[1] = 0x85;                   //CMD ID byte                       //1
             outputreport_bytes[2] = byte_1;                 //String bank byte                  //2
-            outputreport_bytes[3] = Convert.ToByte(byte_2);                 //String index byte                 //3
+            outputreport_bytes[3] = byte_2;                 //String index byte                 //3
             //Send the right voltage limits
 
             if(Vlim_hi == "")
@@ -783,7 +781,7 @@ namespace CVRPlus_USER_USB
             outputreport_bytes[0] = 0x0;                    //First and only report ID byte     //0
             outputreport_bytes[1] = 0x91;                   //CMD ID byte                       //1
             outputreport_bytes[2] = byte_1;                 //String bank byte                  //2
-            outputreport_bytes[3] = Convert.ToByte(byte_2);                 //String index byte                 //3
+            outputreport_bytes[3] = byte_2;                 //String index byte                 //3
             for (uint i = 4; i < 65; i++)                   //pump out the reset of the report
             {
                 outputreport_bytes[i] = 0xFF;               //Fill the rest of the bytes with 0xFF.
@@ -872,7 +870,7 @@ namespace CVRPlus_USER_USB
             outputreport_bytes[0] = 0x0;                    //First and only report ID byte     //0
             outputreport_bytes[1] = 0x86;                   //CMD ID byte                       //1
             outputreport_bytes[2] = byte_1;                 //String bank byte                  //2
-            outputreport_bytes[3] = Convert.ToByte(byte_2);                 //String index byte                 //3
+            outputreport_bytes[3] = byte_2;                 //String index byte                 //3
             for (uint i = 4; i < 65; i++)                   //pump out the reset of the report
             {
                 outputreport_bytes[i] = 0xFF;               //Fill the rest of the bytes with 0xFF.
@@ -905,7 +903,7 @@ namespace CVRPlus_USER_USB
             outputreport_bytes[0] = 0x0;                    //First and only report ID byte     //0
             outputreport_bytes[1] = 0x89;                   //CMD ID byte                       //1
             outputreport_bytes[2] = byte_1;                 //String bank byte                  //2
-            outputreport_bytes[3] = Convert.ToByte(byte_2);                 //String index byte                 //3
+            outputreport_bytes[3] = byte_2;                 //String index byte                 //3
             for (uint i = 4; i < 65; i++)                   //pump out the reset of the report
             {
                 outputreport_bytes[i] = 0xFF;               //Fill the rest of the bytes with 0xFF.
