@@ -213,25 +213,25 @@ namespace CVRPlus_USER_USB
         /// </summary>
         public static byte[] GetOneStringLimitsCommand(int String_ID_int)
         {
-            byte byte_1 = 0;
-            byte byte_2 = 0;
+            byte string_bank = 0;
+            byte string_index = 0;
 
             if (String_ID_int < 8)
             {
-                byte_1 = 0x00;
-                byte_2 = (byte)String_ID_int;
+                string_bank = 0x00;
+                string_index = (byte)String_ID_int;
             }
             else
             {
-                byte_1 = 0x01;
-                byte_2 = (byte)(String_ID_int - 8);
+                string_bank = 0x01;
+                string_index = (byte)(String_ID_int - 8);
             }
             
             byte[] outputreport_bytes = new byte[65];
             outputreport_bytes[0] = 0x0;                    //First and only report ID byte     //0
             outputreport_bytes[1] = 0x81;                   //CMD ID byte                       //1
-            outputreport_bytes[2] = byte_1;                 //String bank byte                  //2
-            outputreport_bytes[3] = byte_2;                 //String index byte                 //3
+            outputreport_bytes[2] = string_bank;            //String bank byte                  //2
+            outputreport_bytes[3] = string_index;           //String index byte                 //3
             for (uint i = 4; i < 65; i++)                   //pump out the reset of the report
             {
                 outputreport_bytes[i] = 0xFF;               //Fill the rest of the bytes with 0xFF.
@@ -247,25 +247,25 @@ namespace CVRPlus_USER_USB
         /// </summary>
         public static byte[] GetOneStringInfoCommand(int String_ID_int)
         {
-            byte byte_1 = 0;
-            byte byte_2 = 0;
+            byte string_bank = 0;
+            byte string_index = 0;
 
             if (String_ID_int < 8)
             {
-                byte_1 = 0x00;
-                byte_2 = (byte)String_ID_int;
+                string_bank = 0x00;
+                string_index = (byte)String_ID_int;
             }
             else
             {
-                byte_1 = 0x01;
-                byte_2 = (byte)(String_ID_int - 8);
+                string_bank = 0x01;
+                string_index = (byte)(String_ID_int - 8);
             }
 
             byte[] outputreport_bytes = new byte[65];
             outputreport_bytes[0] = 0x0;                    //First and only report ID byte     //0
             outputreport_bytes[1] = 0x84;                   //CMD ID byte                       //1
-            outputreport_bytes[2] = byte_1;                 //String bank byte                  //2
-            outputreport_bytes[3] = byte_2;                 //String index byte                 //3
+            outputreport_bytes[2] = string_bank;            //String bank byte                  //2
+            outputreport_bytes[3] = string_index;           //String index byte                 //3
             for (uint i = 4; i < 65; i++)                   //pump out the reset of the report
             {
                 outputreport_bytes[i] = 0xFF;               //Fill the rest of the bytes with 0xFF.
@@ -325,25 +325,25 @@ namespace CVRPlus_USER_USB
         /// </summary>
         public static byte[] GetOneStrStatsCommand(int String_ID_int)
         {
-            byte byte_1 = 0;
-            byte byte_2 = 0;
+            byte string_bank = 0;
+            byte string_index = 0;
 
             if (String_ID_int < 8)
             {
-                byte_1 = 0x00;
-                byte_2 = (byte)String_ID_int;
+                string_bank = 0x00;
+                string_index = (byte)String_ID_int;
             }
             else
             {
-                byte_1 = 0x01;
-                byte_2 = (byte)(String_ID_int - 8);
+                string_bank = 0x01;
+                string_index = (byte)(String_ID_int - 8);
             }
 
             byte[] outputreport_bytes = new byte[65];
             outputreport_bytes[0] = 0x0;                    //First and only report ID byte     //0
             outputreport_bytes[1] = 0x87;                   //CMD ID byte                       //1
-            outputreport_bytes[2] = byte_1;                 //String bank byte                  //2
-            outputreport_bytes[3] = byte_2;                 //String index byte                 //3
+            outputreport_bytes[2] = string_bank;            //String bank byte                  //2
+            outputreport_bytes[3] = string_index;           //String index byte                 //3
             for (uint i = 4; i < 65; i++)                   //pump out the reset of the report
             {
                 outputreport_bytes[i] = 0xFF;               //Fill the rest of the bytes with 0xFF.
@@ -369,14 +369,14 @@ namespace CVRPlus_USER_USB
             // text there.
             byte[] bytearray = new byte[8];
             string tempstring;
-            byte string_id;
+            byte string_bank;
 
             ASCIIEncoding encoding = new ASCIIEncoding();
             if (INBuffer[1] == 0x87)
             {
-                string_id = INBuffer[2];
+                string_bank = INBuffer[2];
 
-                if (string_id == 0x1)
+                if (string_bank == 0x1)
                 {
                     // Voltage layout: value fields are 6 characters and cell numbers are 3. They
                     // sit at 4-9, 10-12, 13-18, 19-21 and 22-27, and the sum is 5 characters at
@@ -586,25 +586,25 @@ namespace CVRPlus_USER_USB
         /// </summary>
         public static byte[] SendOneFileNameCommand(int String_ID_int, string Filename)
         {
-            byte byte_1 = 0;
-            byte byte_2 = 0;
+            byte string_bank = 0;
+            byte string_index = 0;
 
             if (String_ID_int < 8)
             {
-                byte_1 = 0x00;
-                byte_2 = (byte)String_ID_int;
+                string_bank = 0x00;
+                string_index = (byte)String_ID_int;
             }
             else
             {
-                byte_1 = 0x01;
-                byte_2 = (byte)(String_ID_int - 8);
+                string_bank = 0x01;
+                string_index = (byte)(String_ID_int - 8);
             }
 
             byte[] outputreport_bytes = new byte[65];
             outputreport_bytes[0] = 0x0;                    //First and only report ID byte     //0
             outputreport_bytes[1] = 0x90;                   //CMD ID byte                       //1
-            outputreport_bytes[2] = byte_1;                 //String bank byte                  //2
-            outputreport_bytes[3] = byte_2;                 //String index byte                 //3
+            outputreport_bytes[2] = string_bank;            //String bank byte                  //2
+            outputreport_bytes[3] = string_index;           //String index byte                 //3
 
             for(int i = 0; (i < Filename.Length && i < 60); i++)
             {
@@ -647,25 +647,25 @@ namespace CVRPlus_USER_USB
         /// </summary>
         public static byte[] SendOneLimitsCommand(int String_ID_int, string Vlim_hi, string Vlim_lo, string SGlim_hi, string SGlim_lo, string Tlim_hi, string Tlim_lo)
         {
-            byte byte_1 = 0;
-            byte byte_2 = 0;
+            byte string_bank = 0;
+            byte string_index = 0;
 
             if (String_ID_int < 8)
             {
-                byte_1 = 0x00;
-                byte_2 = (byte)String_ID_int;
+                string_bank = 0x00;
+                string_index = (byte)String_ID_int;
             }
             else
             {
-                byte_1 = 0x01;
-                byte_2 = (byte)(String_ID_int - 8);
+                string_bank = 0x01;
+                string_index = (byte)(String_ID_int - 8);
             }
 
             byte[] outputreport_bytes = new byte[65];
             outputreport_bytes[0] = 0x0;                    //First and only report ID byte     //0
             outputreport_bytes[1] = 0x85;                   //CMD ID byte                       //1
-            outputreport_bytes[2] = byte_1;                 //String bank byte                  //2
-            outputreport_bytes[3] = byte_2;                 //String index byte                 //3
+            outputreport_bytes[2] = string_bank;            //String bank byte                  //2
+            outputreport_bytes[3] = string_index;           //String index byte                 //3
             //Send the right voltage limits
 
             if(Vlim_hi == "")
@@ -684,7 +684,7 @@ namespace CVRPlus_USER_USB
                 Tlim_lo = "000.0";
 
             
-            if (byte_1 == 1)
+            if (string_bank == 1)
             {
                 // Index 2 is the decimal point in "dd.ddd" and is skipped. For example, "20.000"
                 // is sent as '2','0','0','0','0'.
@@ -763,25 +763,25 @@ namespace CVRPlus_USER_USB
         /// </summary>
         public static byte[] GetOneFilenameCommand(int String_ID_int)
         {
-            byte byte_1 = 0;
-            byte byte_2 = 0;
+            byte string_bank = 0;
+            byte string_index = 0;
 
             if (String_ID_int < 8)
             {
-                byte_1 = 0x00;
-                byte_2 = (byte)String_ID_int;
+                string_bank = 0x00;
+                string_index = (byte)String_ID_int;
             }
             else
             {
-                byte_1 = 0x01;
-                byte_2 = (byte)(String_ID_int - 8);
+                string_bank = 0x01;
+                string_index = (byte)(String_ID_int - 8);
             }
 
             byte[] outputreport_bytes = new byte[65];
             outputreport_bytes[0] = 0x0;                    //First and only report ID byte     //0
             outputreport_bytes[1] = 0x91;                   //CMD ID byte                       //1
-            outputreport_bytes[2] = byte_1;                 //String bank byte                  //2
-            outputreport_bytes[3] = byte_2;                 //String index byte                 //3
+            outputreport_bytes[2] = string_bank;            //String bank byte                  //2
+            outputreport_bytes[3] = string_index;           //String index byte                 //3
             for (uint i = 4; i < 65; i++)                   //pump out the reset of the report
             {
                 outputreport_bytes[i] = 0xFF;               //Fill the rest of the bytes with 0xFF.
@@ -852,25 +852,25 @@ namespace CVRPlus_USER_USB
         /// </summary>
         public static byte[] GetOneCDF_FileCommand(int String_ID_int)
         {
-            byte byte_1 = 0;
-            byte byte_2 = 0;
+            byte string_bank = 0;
+            byte string_index = 0;
 
             if (String_ID_int < 8)
             {
-                byte_1 = 0x00;
-                byte_2 = (byte)String_ID_int;
+                string_bank = 0x00;
+                string_index = (byte)String_ID_int;
             }
             else
             {
-                byte_1 = 0x01;
-                byte_2 = (byte)(String_ID_int - 8);
+                string_bank = 0x01;
+                string_index = (byte)(String_ID_int - 8);
             }
 
             byte[] outputreport_bytes = new byte[65];
             outputreport_bytes[0] = 0x0;                    //First and only report ID byte     //0
             outputreport_bytes[1] = 0x86;                   //CMD ID byte                       //1
-            outputreport_bytes[2] = byte_1;                 //String bank byte                  //2
-            outputreport_bytes[3] = byte_2;                 //String index byte                 //3
+            outputreport_bytes[2] = string_bank;            //String bank byte                  //2
+            outputreport_bytes[3] = string_index;           //String index byte                 //3
             for (uint i = 4; i < 65; i++)                   //pump out the reset of the report
             {
                 outputreport_bytes[i] = 0xFF;               //Fill the rest of the bytes with 0xFF.
@@ -885,25 +885,25 @@ namespace CVRPlus_USER_USB
         /// </summary>
         public static byte[] GetDeleteOneStrCommand(int String_ID_int)
         {
-            byte byte_1 = 0;
-            byte byte_2 = 0;
+            byte string_bank = 0;
+            byte string_index = 0;
 
             if (String_ID_int < 8)
             {
-                byte_1 = 0x00;
-                byte_2 = (byte)String_ID_int;
+                string_bank = 0x00;
+                string_index = (byte)String_ID_int;
             }
             else
             {
-                byte_1 = 0x01;
-                byte_2 = (byte)(String_ID_int - 8);
+                string_bank = 0x01;
+                string_index = (byte)(String_ID_int - 8);
             }
 
             byte[] outputreport_bytes = new byte[65];
             outputreport_bytes[0] = 0x0;                    //First and only report ID byte     //0
             outputreport_bytes[1] = 0x89;                   //CMD ID byte                       //1
-            outputreport_bytes[2] = byte_1;                 //String bank byte                  //2
-            outputreport_bytes[3] = byte_2;                 //String index byte                 //3
+            outputreport_bytes[2] = string_bank;            //String bank byte                  //2
+            outputreport_bytes[3] = string_index;           //String index byte                 //3
             for (uint i = 4; i < 65; i++)                   //pump out the reset of the report
             {
                 outputreport_bytes[i] = 0xFF;               //Fill the rest of the bytes with 0xFF.
@@ -982,13 +982,13 @@ namespace CVRPlus_USER_USB
             out string Temp_limit_hi, out string Temp_limit_lo)
         {
             byte[] bytearray = new byte[5];
-            byte CVRString;
+            byte string_bank;
 
             ASCIIEncoding encoding = new ASCIIEncoding();
             if (INBuffer[1] == 0x81)
             {
-                CVRString = INBuffer[2];
-                if (CVRString == 1)
+                string_bank = INBuffer[2];
+                if (string_bank == 1)
                 {
                     bytearray[0] = INBuffer[4];
                     bytearray[1] = INBuffer[5];
