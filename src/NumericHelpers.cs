@@ -9,7 +9,7 @@ public class Sub
 {
     /// <summary>
     /// Parses hex digits without a prefix, reading from the last character back. For example, "1A"
-    /// gives 10*16 + 1 = 26 and "" gives 0. Characters outside 0-9, A-F and a-f are not rejected.
+    /// gives 1*16 + 10 = 26 and "" gives 0. Characters outside 0-9, A-F and a-f are not rejected.
     /// The 64-bit total wraps around after 16 digits.
     /// </summary>
     public static long StringToHex(string s)
